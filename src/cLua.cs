@@ -1,0 +1,267 @@
+using System;
+using NLua;
+using System.Linq;
+using System.Collections.Generic;
+using Microsoft.Win32;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using MessageBox = System.Windows.MessageBox;
+
+namespace EngineConverter
+{
+    class cLua
+    {
+        #region Process Files
+        const string tableLoad= @"--// The Load Function 
+function table.load( sfile )
+   
+   local source,chunkname
+   if string.sub( sfile,-3,-1 ) == ""--|\\"" then
+      source,chunkname = sfile,""=table""
+   else
+      local f,ferr = io.open( sfile,""rb"" )
+      if not f then return _,ferr
+      end
+      source = f:read( ""*a"" )
+      f:close()
+      chunkname = ""@"" .. sfile
+   end
+   if string.byte( source,1 ) == 27 then return _,""binary chunks are not accepted""
+   end
+   local env = {}
+   if setfenv then
+      tables,err = loadstring( source,chunkname )
+      if tables then setfenv( tables,env ) end
+   else
+      tables,err = load( source,chunkname,""t"",env )
+   end
+   if err then return _,err
+   end
+   tables = tables()
+   for idx = 1,#tables do
+      local tolinkv,tolinki = {},{}
+      for i,v in pairs( tables[idx] ) do
+         if type( v ) == ""table"" and tables[v[1]] then
+            table.insert( tolinkv,{ i,tables[v[1]] } )
+         end
+         if type( i ) == ""table"" and tables[i[1]] then
+            table.insert( tolinki,{ i,tables[i[1]] } )
+         end
+      end
+      
+      for _,v in ipairs( tolinkv ) do
+         tables[idx][v[1]] = v[2]
+      end
+      
+      for _,v in ipairs( tolinki ) do
+         tables[idx][v[2]],tables[idx][v[1]] =  tables[idx][v[1]],nil
+      end
+   end
+   return tables[1]
+end";
+
+        public static List<Double> rpmList = new List<Double>();
+        public static List<Double> torqueList = new List<Double>();
+        public static List<Double> powerList = new List<Double>();
+        public static List<Double> boostList = new List<Double>();
+        public static List<Double> econList = new List<Double>();
+
+        //Basic engine parameters
+        static string engineName, modelName;
+        static double maxRPM, peakPower, PeakTorqueRPM, PeakPowerRPM, maxTorque, responsiveness, cylinders;
+        //Model engine parameters
+        static double targetTopSpeedFraction, diffRatio, ratioSpacing, engineWeight, ratioCount, carWeight;
+        
+        public static string read(string engineFileName)
+        {
+            rpmList.Clear();
+            torqueList.Clear();
+            powerList.Clear();
+            econList.Clear();
+            boostList.Clear();
+            
+            if (engineFileName.Contains("Engines"))
+            {
+                Lua cLua = new Lua();
+                cLua.LoadCLRPackage();
+                cLua.DoString(tableLoad, "chunk");
+                cLua.DoString("engineInfo = table.load(\"" + engineFileName + "\")", "chunk");
+                LuaTable engineInfo = (LuaTable)cLua["engineInfo"];
+                LuaTable config = (LuaTable)engineInfo["BlockConfig"];
+                LuaTable results = (LuaTable)engineInfo["Results"];
+                maxRPM = (double)results["rpm"];
+                LuaTable curves = (LuaTable)results["Curves"];
+                engineName = (string)engineInfo["Name"];
+                cylinders = (double)config["Cylinders"];
+                peakPower = (double)results["PeakPower"];
+                PeakTorqueRPM = (double)results["peakTorque"];
+                PeakPowerRPM = (double)results["PeakPowerRPM"];
+                maxTorque = (double)results["torque"];
+                responsiveness = (double)results["Responsiveness"];
+                
+                for (int i = 1; i <= (((int)(maxRPM - 500) / 100)) + 1; i++)
+                {
+                    LuaTable curveValues = (LuaTable)curves[i];
+                    rpmList.Add((double)curveValues[1]);
+                    torqueList.Add((double)curveValues[2]);
+                    powerList.Add((double)curveValues[3]);
+                    econList.Add((double)curveValues[4]);
+                    boostList.Add((double)curveValues[5]);
+                }
+
+                return "engine";
+            }
+            else if (engineFileName.Contains("Models")) 
+            {
+                Lua cLua = new Lua();
+                cLua.LoadCLRPackage();
+                cLua.DoString(tableLoad, "chunk");
+                cLua.DoString("engineInfo = table.load(\"" + engineFileName + "\")", "chunk");
+                LuaTable modelInfo = (LuaTable)cLua["engineInfo"];
+                LuaTable carInfo = (LuaTable)modelInfo["ModelInfo"];
+                LuaTable tyres = (LuaTable)carInfo["TyreDetails"];
+                LuaTable results = (LuaTable)carInfo["Results"];
+                LuaTable engine = (LuaTable)carInfo["EngineInfo"];
+                LuaTable gearbox = (LuaTable)carInfo["Gearbox"];
+                LuaTable ratios = (LuaTable)gearbox["Ratios"];
+                LuaTable diff = (LuaTable)gearbox["Differential"];
+                LuaTable engineResults = (LuaTable)engine["Results"];
+                LuaTable curves = (LuaTable)engineResults["Curves"];
+                LuaTable curveValues = (LuaTable)curves[1];
+                LuaTable config = (LuaTable)engine["BlockConfig"];
+                //Car's properties
+                modelName = (string)carInfo["Name"];
+                engineName = (string)engine["Name"];
+                cylinders = (double)config["Cylinders"];
+                peakPower = (double)engineResults["PeakPower"];
+                PeakTorqueRPM = (double)engineResults["peakTorque"];
+                PeakPowerRPM = (double)engineResults["PeakPowerRPM"];
+                maxTorque = (double)engineResults["torque"];
+                responsiveness = (double)engineResults["Responsiveness"];
+                maxRPM = (double)engineResults["rpm"];
+                targetTopSpeedFraction = (double)gearbox["TargetTopSpeedFraction"];
+                diffRatio = (double)gearbox["DiffRatio"];
+                ratioSpacing = (double)gearbox["RatioSpacing"];
+                ratioCount = (double)ratios["RatioCount"];
+                engineWeight = (double)engineResults["Weight"];
+                carWeight = (double)results["Weight"];
+                Console.WriteLine("TopSpeed: " + (double)results["TopSpeed"]);
+                Console.WriteLine("HundredTime: " + (double)results["HundredTime"]);
+                Console.WriteLine("BrakingDistance: " + (double)results["BrakingDistance"]);
+                Console.WriteLine("WheelSpinFraction: " + (double)results["WheelSpinFraction"]);
+                Console.WriteLine("Capacity: " + (double)engine["Capacity"]);
+                Console.WriteLine("MaxAppliedPower: " + (double)diff["MaxAppliedPower"]);
+                Console.WriteLine("OverallDiameter: " + (double)tyres["OverallDiameter"]);
+                Console.WriteLine("Rim: " + (double)tyres["Rim"]);
+                
+                for (int i = 1; i <= (((int)(maxRPM - 500) / 100)) + 1; i++)
+                {
+                    LuaTable curveValues2 = (LuaTable)curves[i];
+                    rpmList.Add((double)curveValues2[1]);
+                    torqueList.Add((double)curveValues2[2]);
+                    powerList.Add((double)curveValues2[3]);
+                    econList.Add((double)curveValues2[4]);
+                    boostList.Add((double)curveValues2[5]);
+                }
+                Console.Read();
+                return "model";
+            }
+            return "";
+        }
+        #endregion
+        #region Properties
+
+       public static string EngineName
+       {
+          get { return engineName; }
+          set { engineName = value; }
+       }
+       
+       public static double MaxPower
+       {
+          get { return Math.Round( peakPower  ); }
+          set { peakPower = value; }
+       }
+
+       public static double MaxRPM
+       {
+          get { return maxRPM; }
+          set { maxRPM = value; }
+       }
+
+       public static double PeakTorque
+       {
+           get { return PeakTorqueRPM; }
+           set { PeakTorqueRPM = value; }
+       }
+
+       public static double PeakPower
+       {
+           get { return PeakPowerRPM; }
+           set { PeakPowerRPM = value; }
+       }
+      
+       public static double MaxTorque
+       {
+          get { return Math.Round( maxTorque  ); }
+          set { maxTorque = value; }
+       }
+
+       public static double Responsiveness
+       {
+          get { return Math.Round( responsiveness ); }
+          set { responsiveness = value; }
+       }
+
+       public static double Cylinders
+       {
+          get { return cylinders; }
+          set { cylinders = value; }
+       }
+        //Models
+
+       public static string ModelName
+       {
+           get { return modelName; }
+           set { modelName = value; }
+       }
+
+       public static double TargetTopSpeedFraction
+       {
+           get { return targetTopSpeedFraction; }
+           set { targetTopSpeedFraction = value; }
+       }
+
+       public static double DiffRatio
+       {
+           get { return diffRatio; }
+           set { diffRatio = value; }
+       }
+
+       public static double RatioSpacing
+       {
+           get { return ratioSpacing; }
+           set { ratioSpacing = value; }
+       }
+
+       public static double RatioCount
+       {
+           get { return ratioCount; }
+           set { ratioCount = value; }
+       }
+
+       public static double EngineWeight
+       {
+           get { return engineWeight; }
+           set { engineWeight = value; }
+       }
+
+       public static double CarWeight
+       {
+           get { return carWeight; }
+           set { carWeight = value; }
+       }
+        #endregion
+    }
+}
