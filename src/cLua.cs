@@ -90,24 +90,24 @@ end";
                 LuaTable engineInfo = (LuaTable)cLua["engineInfo"];
                 LuaTable config = (LuaTable)engineInfo["BlockConfig"];
                 LuaTable results = (LuaTable)engineInfo["Results"];
-                maxRPM = (double)results["rpm"];
+                maxRPM = Convert.ToDouble(results["rpm"]);
                 LuaTable curves = (LuaTable)results["Curves"];
                 engineName = (string)engineInfo["Name"];
-                cylinders = (double)config["Cylinders"];
-                peakPower = (double)results["PeakPower"];
-                PeakTorqueRPM = (double)results["peakTorque"];
-                PeakPowerRPM = (double)results["PeakPowerRPM"];
-                maxTorque = (double)results["torque"];
-                responsiveness = (double)results["Responsiveness"];
+                cylinders = Convert.ToDouble(config["Cylinders"]);
+                peakPower = Convert.ToDouble(results["PeakPower"]);
+                PeakTorqueRPM = Convert.ToDouble(results["peakTorque"]);
+                PeakPowerRPM = Convert.ToDouble(results["PeakPowerRPM"]);
+                maxTorque = Convert.ToDouble(results["torque"]);
+                responsiveness = Convert.ToDouble(results["Responsiveness"]);
                 
                 for (int i = 1; i <= (((int)(maxRPM - 500) / 100)) + 1; i++)
                 {
                     LuaTable curveValues = (LuaTable)curves[i];
-                    rpmList.Add((double)curveValues[1]);
-                    torqueList.Add((double)curveValues[2]);
-                    powerList.Add((double)curveValues[3]);
-                    econList.Add((double)curveValues[4]);
-                    boostList.Add((double)curveValues[5]);
+                    rpmList.Add(Convert.ToDouble(curveValues[1]));
+                    torqueList.Add(Convert.ToDouble(curveValues[2]));
+                    powerList.Add(Convert.ToDouble(curveValues[3]));
+                    econList.Add(Convert.ToDouble(curveValues[4]));
+                    boostList.Add(Convert.ToDouble(curveValues[5]));
                 }
 
                 return "engine";
@@ -133,36 +133,36 @@ end";
                 //Car's properties
                 modelName = (string)carInfo["Name"];
                 engineName = (string)engine["Name"];
-                cylinders = (double)config["Cylinders"];
-                peakPower = (double)engineResults["PeakPower"];
-                PeakTorqueRPM = (double)engineResults["peakTorque"];
-                PeakPowerRPM = (double)engineResults["PeakPowerRPM"];
-                maxTorque = (double)engineResults["torque"];
-                responsiveness = (double)engineResults["Responsiveness"];
-                maxRPM = (double)engineResults["rpm"];
-                targetTopSpeedFraction = (double)gearbox["TargetTopSpeedFraction"];
-                diffRatio = (double)gearbox["DiffRatio"];
-                ratioSpacing = (double)gearbox["RatioSpacing"];
-                ratioCount = (double)ratios["RatioCount"];
-                engineWeight = (double)engineResults["Weight"];
-                carWeight = (double)results["Weight"];
-                Console.WriteLine("TopSpeed: " + (double)results["TopSpeed"]);
-                Console.WriteLine("HundredTime: " + (double)results["HundredTime"]);
-                Console.WriteLine("BrakingDistance: " + (double)results["BrakingDistance"]);
-                Console.WriteLine("WheelSpinFraction: " + (double)results["WheelSpinFraction"]);
-                Console.WriteLine("Capacity: " + (double)engine["Capacity"]);
-                Console.WriteLine("MaxAppliedPower: " + (double)diff["MaxAppliedPower"]);
-                Console.WriteLine("OverallDiameter: " + (double)tyres["OverallDiameter"]);
-                Console.WriteLine("Rim: " + (double)tyres["Rim"]);
+                cylinders = Convert.ToDouble(config["Cylinders"]);
+                peakPower = Convert.ToDouble(engineResults["PeakPower"]);
+                PeakTorqueRPM = Convert.ToDouble(engineResults["peakTorque"]);
+                PeakPowerRPM = Convert.ToDouble(engineResults["PeakPowerRPM"]);
+                maxTorque = Convert.ToDouble(engineResults["torque"]);
+                responsiveness = Convert.ToDouble(engineResults["Responsiveness"]);
+                maxRPM = Convert.ToDouble(engineResults["rpm"]);
+                targetTopSpeedFraction = Convert.ToDouble(gearbox["TargetTopSpeedFraction"]);
+                diffRatio = Convert.ToDouble(gearbox["DiffRatio"]);
+                ratioSpacing = Convert.ToDouble(gearbox["RatioSpacing"]);
+                ratioCount = Convert.ToDouble(ratios["RatioCount"]);
+                engineWeight = Convert.ToDouble(engineResults["Weight"]);
+                carWeight = Convert.ToDouble(results["Weight"]);
+                Console.WriteLine("TopSpeed: " + Convert.ToDouble(results["TopSpeed"]));
+                Console.WriteLine("HundredTime: " + Convert.ToDouble(results["HundredTime"]));
+                Console.WriteLine("BrakingDistance: " + Convert.ToDouble(results["BrakingDistance"]));
+                Console.WriteLine("WheelSpinFraction: " + Convert.ToDouble(results["WheelSpinFraction"]));
+                Console.WriteLine("Capacity: " + Convert.ToDouble(engine["Capacity"]));
+                Console.WriteLine("MaxAppliedPower: " + Convert.ToDouble(diff["MaxAppliedPower"]));
+                Console.WriteLine("OverallDiameter: " + Convert.ToDouble(tyres["OverallDiameter"]));
+                Console.WriteLine("Rim: " + Convert.ToDouble(tyres["Rim"]));
                 
                 for (int i = 1; i <= (((int)(maxRPM - 500) / 100)) + 1; i++)
                 {
                     LuaTable curveValues2 = (LuaTable)curves[i];
-                    rpmList.Add((double)curveValues2[1]);
-                    torqueList.Add((double)curveValues2[2]);
-                    powerList.Add((double)curveValues2[3]);
-                    econList.Add((double)curveValues2[4]);
-                    boostList.Add((double)curveValues2[5]);
+                    rpmList.Add(Convert.ToDouble(curveValues2[1]));
+                    torqueList.Add(Convert.ToDouble(curveValues2[2]));
+                    powerList.Add(Convert.ToDouble(curveValues2[3]));
+                    econList.Add(Convert.ToDouble(curveValues2[4]));
+                    boostList.Add(Convert.ToDouble(curveValues2[5]));
                 }
                 Console.Read();
                 return "model";

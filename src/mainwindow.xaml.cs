@@ -186,7 +186,7 @@ namespace EngineConverter
 
         private void cmdConvert_Click(object sender, RoutedEventArgs e)
         {
-            
+            _ReadLua(cmdDrop.Content.ToString());
         }
    }
 }

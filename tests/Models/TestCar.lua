@@ -1,0 +1,17 @@
+return {
+{ ModelInfo = {2} },
+{ Name = "Test Coupe", TyreDetails = {3}, Results = {4}, EngineInfo = {5}, Gearbox = {6} },
+{ OverallDiameter = 620.5, Rim = 15 },
+{ Weight = 1180, TopSpeed = 201.5, HundredTime = 8.4, BrakingDistance = 38, WheelSpinFraction = 0.1 },
+{ Name = "Test V6", Capacity = 2.5, BlockConfig = {7}, Results = {8} },
+{ TargetTopSpeedFraction = 0.9, DiffRatio = 3.7, RatioSpacing = 0.4, Ratios = {9}, Differential = {10} },
+{ Cylinders = 6 },
+{ rpm = 800, torque = 250, peakTorque = 700, PeakPower = 20.1, PeakPowerRPM = 800, Responsiveness = 61, Weight = 150.5, Curves = {11} },
+{ RatioCount = 5 },
+{ MaxAppliedPower = 300 },
+{ {12}, {13}, {14}, {15} },
+{ 500, 200, 10.5, 290, 0 },
+{ 600, 230, 14.4, 285, 0 },
+{ 700, 250, 18.3, 280, 0 },
+{ 800, 240, 20.1, 284, 0 },
+}
