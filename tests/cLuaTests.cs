@@ -49,7 +49,7 @@ public class cLuaTests
         Assert.Equal(150.5, cLua.EngineWeight);
         Assert.Equal(new double[] { 500, 600, 700, 800 }, cLua.rpmList);
         Assert.Equal(new double[] { 200, 230, 250, 240 }, cLua.torqueList);
-        Assert.Equal(new double[] { 284 }, cLua.econList.GetRange(3, 1));
+        Assert.Equal(284, cLua.econList[3]);
     }
 
     [Fact]
