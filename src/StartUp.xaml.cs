@@ -22,7 +22,7 @@ namespace EngineConverter
 
         private void cmdBeamPath_Click(object sender, RoutedEventArgs e)
         {
-            string path = @"\C:\", title = "Please select the 'vehicles' folder inside your BeamNG directory:", check = "vehicles",name = "BeamPath";
+            string path = @"C:\", title = "Please select the 'vehicles' folder inside your BeamNG directory:", check = "vehicles",name = "BeamPath";
 
             // The Automation step appears only after this folder has been stored.
             if ( _openDialog(path, name, title, check) == true)

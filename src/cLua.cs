@@ -83,10 +83,11 @@ end";
             
             if (engineFileName.Contains("Engines"))
             {
-                Lua cLua = new Lua();
+                using Lua cLua = new Lua();
                 cLua.LoadCLRPackage();
                 cLua.DoString(tableLoad, "chunk");
-                cLua.DoString("engineInfo = table.load(\"" + engineFileName + "\")", "chunk");
+                cLua["engineFileName"] = engineFileName;
+                cLua.DoString("engineInfo = table.load(engineFileName)", "chunk");
                 LuaTable engineInfo = (LuaTable)cLua["engineInfo"];
                 LuaTable config = (LuaTable)engineInfo["BlockConfig"];
                 LuaTable results = (LuaTable)engineInfo["Results"];
@@ -114,10 +115,11 @@ end";
             }
             else if (engineFileName.Contains("Models")) 
             {
-                Lua cLua = new Lua();
+                using Lua cLua = new Lua();
                 cLua.LoadCLRPackage();
                 cLua.DoString(tableLoad, "chunk");
-                cLua.DoString("engineInfo = table.load(\"" + engineFileName + "\")", "chunk");
+                cLua["engineFileName"] = engineFileName;
+                cLua.DoString("engineInfo = table.load(engineFileName)", "chunk");
                 LuaTable modelInfo = (LuaTable)cLua["engineInfo"];
                 LuaTable carInfo = (LuaTable)modelInfo["ModelInfo"];
                 LuaTable tyres = (LuaTable)carInfo["TyreDetails"];

@@ -13,7 +13,7 @@ namespace EngineConverter
 
         public static bool HP, NM;
         static bool transmission = false;
-        public static double NM2LB = 0.74569;
+        public static double NM2LB = 0.7376;
         public static double kW2HP = 1.341;
         public static string Version = "Engine Converter - V2.1.1";
         #endregion

@@ -53,6 +53,20 @@ public class cLuaTests
     }
 
     [Fact]
+    public void ReadsExportsWhosePathsHoldBackslashes()
+    {
+        // A Windows path such as C:\Users\me\Engines\test.lua; on Linux the backslashes stay in the name.
+        string engine = Export("Engines", @"me\test.lua"), model = Export("Models", @"me\test.lua");
+        File.Copy(Export("Engines", "TestEngine.lua"), engine, true);
+        File.Copy(Export("Models", "TestCar.lua"), model, true);
+
+        Assert.Equal("engine", cLua.read(engine));
+        Assert.Equal("Test I4", cLua.EngineName);
+        Assert.Equal("model", cLua.read(model));
+        Assert.Equal("Test Coupe", cLua.ModelName);
+    }
+
+    [Fact]
     public void AFileUnderNeitherFolderIsUnknownAndClearsTheCurves()
     {
         cLua.read(Export("Engines", "TestEngine.lua"));
