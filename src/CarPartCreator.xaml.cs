@@ -126,8 +126,8 @@ namespace EngineConverter
                 writeFile.WriteLine("\t],");
                 writeFile.WriteLine("\t\"engine\":{");
                 writeFile.WriteLine("\t\t\"idleRPM\":" + cLua.rpmList[0] + ",");
-                // The down-shift point sits 2000 below PeakTorque, so 4500 gives 2500.
-                writeFile.WriteLine("\t\t\"shiftDownRPM\":" + (Convert.ToInt32(cLua.PeakTorque) - 2000) + ",");
+                // The down-shift point sits 2000 below PeakTorqueRPM, so 4500 gives 2500.
+                writeFile.WriteLine("\t\t\"shiftDownRPM\":" + (Convert.ToInt32(cLua.PeakTorqueRPM) - 2000) + ",");
                 writeFile.WriteLine("\t\t\"shiftUpRPM\":" + GetShiftRPM() + ",");
                 writeFile.WriteLine("\t\t\"maxRPM\":" + Convert.ToInt32(cLua.MaxRPM) + ",");
                 writeFile.WriteLine("\t\t\"inertia\":" + inerti.Replace(",", ".") + ",");
@@ -229,14 +229,14 @@ namespace EngineConverter
         }
 
         /// <summary>
-        /// The up-shift point is 2000 above PeakTorque, capped at 100 below MaxRPM. Example:
-        /// PeakTorque 4500 with MaxRPM 6000 gives 5900, and with MaxRPM 7000 it gives 6500.
+        /// The up-shift point is 2000 above PeakTorqueRPM, capped at 100 below MaxRPM. Example:
+        /// PeakTorqueRPM 4500 with MaxRPM 6000 gives 5900, and with MaxRPM 7000 it gives 6500.
         /// </summary>
         private string GetShiftRPM()
         {
             String rpm;
-            if ((Convert.ToInt32(cLua.PeakTorque) + 2000) >= cLua.MaxRPM) rpm = (cLua.MaxRPM - 100).ToString();
-            else rpm = (Convert.ToInt32(cLua.PeakTorque) + 2000).ToString();
+            if ((Convert.ToInt32(cLua.PeakTorqueRPM) + 2000) >= cLua.MaxRPM) rpm = (cLua.MaxRPM - 100).ToString();
+            else rpm = (Convert.ToInt32(cLua.PeakTorqueRPM) + 2000).ToString();
 
             return rpm;
         }

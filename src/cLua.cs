@@ -69,7 +69,7 @@ end";
 
         //Basic engine parameters
         static string engineName, modelName;
-        static double maxRPM, peakPower, PeakTorqueRPM, PeakPowerRPM, maxTorque, responsiveness, cylinders;
+        static double maxRPM, peakPower, peakTorqueRPM, peakPowerRPM, maxTorque, responsiveness, cylinders;
         //Model engine parameters
         static double targetTopSpeedFraction, diffRatio, ratioSpacing, engineWeight, ratioCount, carWeight;
         
@@ -83,12 +83,12 @@ end";
             
             if (engineFileName.Contains("Engines"))
             {
-                using Lua cLua = new Lua();
-                cLua.LoadCLRPackage();
-                cLua.DoString(tableLoad, "chunk");
-                cLua["engineFileName"] = engineFileName;
-                cLua.DoString("engineInfo = table.load(engineFileName)", "chunk");
-                LuaTable engineInfo = (LuaTable)cLua["engineInfo"];
+                using Lua lua = new Lua();
+                lua.LoadCLRPackage();
+                lua.DoString(tableLoad, "chunk");
+                lua["engineFileName"] = engineFileName;
+                lua.DoString("engineInfo = table.load(engineFileName)", "chunk");
+                LuaTable engineInfo = (LuaTable)lua["engineInfo"];
                 LuaTable config = (LuaTable)engineInfo["BlockConfig"];
                 LuaTable results = (LuaTable)engineInfo["Results"];
                 maxRPM = Convert.ToDouble(results["rpm"]);
@@ -96,8 +96,8 @@ end";
                 engineName = (string)engineInfo["Name"];
                 cylinders = Convert.ToDouble(config["Cylinders"]);
                 peakPower = Convert.ToDouble(results["PeakPower"]);
-                PeakTorqueRPM = Convert.ToDouble(results["peakTorque"]);
-                PeakPowerRPM = Convert.ToDouble(results["PeakPowerRPM"]);
+                peakTorqueRPM = Convert.ToDouble(results["peakTorque"]);
+                peakPowerRPM = Convert.ToDouble(results["PeakPowerRPM"]);
                 maxTorque = Convert.ToDouble(results["torque"]);
                 responsiveness = Convert.ToDouble(results["Responsiveness"]);
                 
@@ -115,12 +115,12 @@ end";
             }
             else if (engineFileName.Contains("Models")) 
             {
-                using Lua cLua = new Lua();
-                cLua.LoadCLRPackage();
-                cLua.DoString(tableLoad, "chunk");
-                cLua["engineFileName"] = engineFileName;
-                cLua.DoString("engineInfo = table.load(engineFileName)", "chunk");
-                LuaTable modelInfo = (LuaTable)cLua["engineInfo"];
+                using Lua lua = new Lua();
+                lua.LoadCLRPackage();
+                lua.DoString(tableLoad, "chunk");
+                lua["engineFileName"] = engineFileName;
+                lua.DoString("engineInfo = table.load(engineFileName)", "chunk");
+                LuaTable modelInfo = (LuaTable)lua["engineInfo"];
                 LuaTable carInfo = (LuaTable)modelInfo["ModelInfo"];
                 LuaTable tyres = (LuaTable)carInfo["TyreDetails"];
                 LuaTable results = (LuaTable)carInfo["Results"];
@@ -130,15 +130,14 @@ end";
                 LuaTable diff = (LuaTable)gearbox["Differential"];
                 LuaTable engineResults = (LuaTable)engine["Results"];
                 LuaTable curves = (LuaTable)engineResults["Curves"];
-                LuaTable curveValues = (LuaTable)curves[1];
                 LuaTable config = (LuaTable)engine["BlockConfig"];
                 //Car's properties
                 modelName = (string)carInfo["Name"];
                 engineName = (string)engine["Name"];
                 cylinders = Convert.ToDouble(config["Cylinders"]);
                 peakPower = Convert.ToDouble(engineResults["PeakPower"]);
-                PeakTorqueRPM = Convert.ToDouble(engineResults["peakTorque"]);
-                PeakPowerRPM = Convert.ToDouble(engineResults["PeakPowerRPM"]);
+                peakTorqueRPM = Convert.ToDouble(engineResults["peakTorque"]);
+                peakPowerRPM = Convert.ToDouble(engineResults["PeakPowerRPM"]);
                 maxTorque = Convert.ToDouble(engineResults["torque"]);
                 responsiveness = Convert.ToDouble(engineResults["Responsiveness"]);
                 maxRPM = Convert.ToDouble(engineResults["rpm"]);
@@ -159,12 +158,12 @@ end";
                 
                 for (int i = 1; i <= (((int)(maxRPM - 500) / 100)) + 1; i++)
                 {
-                    LuaTable curveValues2 = (LuaTable)curves[i];
-                    rpmList.Add(Convert.ToDouble(curveValues2[1]));
-                    torqueList.Add(Convert.ToDouble(curveValues2[2]));
-                    powerList.Add(Convert.ToDouble(curveValues2[3]));
-                    econList.Add(Convert.ToDouble(curveValues2[4]));
-                    boostList.Add(Convert.ToDouble(curveValues2[5]));
+                    LuaTable curveValues = (LuaTable)curves[i];
+                    rpmList.Add(Convert.ToDouble(curveValues[1]));
+                    torqueList.Add(Convert.ToDouble(curveValues[2]));
+                    powerList.Add(Convert.ToDouble(curveValues[3]));
+                    econList.Add(Convert.ToDouble(curveValues[4]));
+                    boostList.Add(Convert.ToDouble(curveValues[5]));
                 }
                 Console.Read();
                 return "model";
@@ -192,16 +191,16 @@ end";
           set { maxRPM = value; }
        }
 
-       public static double PeakTorque
+       public static double PeakTorqueRPM
        {
-           get { return PeakTorqueRPM; }
-           set { PeakTorqueRPM = value; }
+           get { return peakTorqueRPM; }
+           set { peakTorqueRPM = value; }
        }
 
-       public static double PeakPower
+       public static double PeakPowerRPM
        {
-           get { return PeakPowerRPM; }
-           set { PeakPowerRPM = value; }
+           get { return peakPowerRPM; }
+           set { peakPowerRPM = value; }
        }
       
        public static double MaxTorque

@@ -117,8 +117,8 @@ namespace EngineConverter
             txtModelName.Text = cLua.ModelName; txtEngineName.Text = cLua.EngineName;
             txtMaxPower.Text = cLua.MaxPower.ToString() + " kW";
             txtMaxRPM.Text = cLua.MaxRPM.ToString() + " rpm";
-            txtRPMTorque.Text = cLua.PeakTorque.ToString() + " rpm";
-            txtRPMPower.Text = cLua.PeakPower.ToString() + " rpm";
+            txtRPMTorque.Text = cLua.PeakTorqueRPM.ToString() + " rpm";
+            txtRPMPower.Text = cLua.PeakPowerRPM.ToString() + " rpm";
             txtMaxTorque.Text = cLua.MaxTorque.ToString() + " Nm";
             if (NM == false)
                 txtMaxTorque.Text = Math.Round(cLua.MaxTorque * MainWindow.NM2LB).ToString() + " lb-ft";

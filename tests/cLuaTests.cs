@@ -21,8 +21,8 @@ public class cLuaTests
         Assert.Equal(1000, cLua.MaxRPM);
         Assert.Equal(150, cLua.MaxTorque);
         Assert.Equal(61, cLua.MaxPower);
-        Assert.Equal(800, cLua.PeakTorque);
-        Assert.Equal(1000, cLua.PeakPower);
+        Assert.Equal(800, cLua.PeakTorqueRPM);
+        Assert.Equal(1000, cLua.PeakPowerRPM);
         Assert.Equal(56, cLua.Responsiveness);
         Assert.Equal(new double[] { 500, 600, 700, 800, 900, 1000 }, cLua.rpmList);
         Assert.Equal(new double[] { 120, 130, 140, 150.4, 148, 145 }, cLua.torqueList);
