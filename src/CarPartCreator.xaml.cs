@@ -71,20 +71,18 @@ namespace EngineConverter
             // engines, so file 3 is created.
             int count = 1;
 
-            while (File.Exists(BeamPath + @"\" + cmbCars.Text.ToString() + @"\" + cmbCars.Text.ToString() + "_enginetuning_" + count + ".jbeam"))
+            while (File.Exists(BeamPath + @"\" + cmbCars.Text + @"\" + cmbCars.Text + "_enginetuning_" + count + ".jbeam"))
             {
-                var answer = _checkEngineName(BeamPath + @"\" + cmbCars.Text.ToString() + @"\" + cmbCars.Text.ToString() + "_enginetuning_" + count + ".jbeam");
+                var answer = _checkEngineName(BeamPath + @"\" + cmbCars.Text + @"\" + cmbCars.Text + "_enginetuning_" + count + ".jbeam");
                 if (answer == "cancel")  return;
                 if (answer == "") count++;
             }
 
             // For example, car "pickup" with count 3 gives
             // vehicles\pickup\pickup_enginetuning_3.jbeam.
-            String path = BeamPath + @"\" + cmbCars.Text.ToString() + @"\" + cmbCars.Text.ToString() + "_enginetuning_" + count + ".jbeam";
+            String path = BeamPath + @"\" + cmbCars.Text + @"\" + cmbCars.Text + "_enginetuning_" + count + ".jbeam";
 
-            double inerI = (100 - cLua.Responsiveness) / 1000;
-
-            String inerti = inerI.ToString();
+            String inertia = ((100 - cLua.Responsiveness) / 1000).ToString();
 
             int cyl = Convert.ToInt32(cLua.Cylinders);
 
@@ -92,7 +90,7 @@ namespace EngineConverter
             {
                 writeFile.WriteLine("{");
 
-                writeFile.WriteLine("\"" + cmbCars.Text.ToString() + "_enginetuning_" + count + "\": {");
+                writeFile.WriteLine("\"" + cmbCars.Text + "_enginetuning_" + count + "\": {");
 
                 writeFile.WriteLine("\t\"information\":{");
                 writeFile.WriteLine("\t\t\"authors\":\"bravedor\",");
@@ -101,7 +99,7 @@ namespace EngineConverter
                 writeFile.WriteLine("\t\t\"name\":\"" + cLua.EngineName + "\",");
                 writeFile.WriteLine("\t}");
 
-                writeFile.WriteLine("    \"slotType\" : \"" + cmbCars.Text.ToString() + "_enginetuning\",");
+                writeFile.WriteLine("    \"slotType\" : \"" + cmbCars.Text + "_enginetuning\",");
 
                 writeFile.WriteLine("\t\"flexbodies\": [");
                 writeFile.WriteLine("\t\t [\"mesh\", \"[group]:\", \"nonFlexMaterials\"],");
@@ -113,13 +111,9 @@ namespace EngineConverter
 
                 for (int c = 0; c < cLua.rpmList.Count(); c++)
                 {
-                    double r = cLua.rpmList[c];
-                    string rpm = r.ToString();
-                    double t = cLua.torqueList[c];
-                    string trq = t.ToString();
                     // ToString follows the current culture, and replacing commas keeps decimal
                     // values readable where the separator is a comma.
-                    writeFile.WriteLine("        [" + rpm + ", " + trq.Replace(",", ".") + "],");
+                    writeFile.WriteLine("        [" + cLua.rpmList[c] + ", " + cLua.torqueList[c].ToString().Replace(",", ".") + "],");
                 }
                 Console.ReadLine();
 
@@ -130,7 +124,7 @@ namespace EngineConverter
                 writeFile.WriteLine("\t\t\"shiftDownRPM\":" + (Convert.ToInt32(cLua.PeakTorqueRPM) - 2000) + ",");
                 writeFile.WriteLine("\t\t\"shiftUpRPM\":" + GetShiftRPM() + ",");
                 writeFile.WriteLine("\t\t\"maxRPM\":" + Convert.ToInt32(cLua.MaxRPM) + ",");
-                writeFile.WriteLine("\t\t\"inertia\":" + inerti.Replace(",", ".") + ",");
+                writeFile.WriteLine("\t\t\"inertia\":" + inertia.Replace(",", ".") + ",");
                 writeFile.WriteLine("\t\t\"friction\":" + Get_Friction(cyl) + ",");
                 if (MainWindow.Transmission == true)
                 {
@@ -174,7 +168,7 @@ namespace EngineConverter
                 writeFile.WriteLine("}");
                 writeFile.WriteLine("}");
             }
-            Message.info("\"" + cmbCars.Text.ToString() + "_enginetuning_" + count + ".jbeam\" was created in: \r\n " + BeamPath + @"\" + cmbCars.Text.ToString() + @"\", "Tuning");
+            Message.info("\"" + cmbCars.Text + "_enginetuning_" + count + ".jbeam\" was created in: \r\n " + BeamPath + @"\" + cmbCars.Text + @"\", "Tuning");
             this.Close();
         }
         /// <summary>
@@ -183,9 +177,7 @@ namespace EngineConverter
         /// </summary>
         private string GetDiffRatio(double targetTopSpeedFraction)
         {
-            String result;
-            result = mathlerp(10, 2, targetTopSpeedFraction).ToString();
-            return result.Replace(",", ".");
+            return mathlerp(10, 2, targetTopSpeedFraction).ToString().Replace(",", ".");
         }
 
         /// <summary>
@@ -196,24 +188,19 @@ namespace EngineConverter
         /// </summary>
         private String _calculateGears(double ratioSpacing, double ratioCount, double targetTopSpeedFraction)
         {
-            List<double> mathSerie = new List<double>();
             StringBuilder stringSerie = new StringBuilder();
 
             double lowerBound = mathlerp(0.75, 0.75, ratioSpacing);
             double range = mathlerp(1, 6, ratioSpacing);
 
             //1/(3x+1) -0.25 / 0.75
-            int i = 0;
             // With ratioCount 1 the step is 1/0, which is infinity in double arithmetic, so only
             // one ratio is produced.
-            for (double x = 0; x <= 1; x += Convert.ToDouble((1d / (ratioCount - 1))))
+            for (double x = 0; x <= 1; x += 1d / (ratioCount - 1))
             {
                 // The factor (1/(3x+1) - 0.25) / 0.75 is 1 at x = 0 and 0 at x = 1.
-                mathSerie.Add(lowerBound + range * ((1 / (3 * x + 1) - 0.25) / 0.75));
-
                 String str = (lowerBound + range * ((1 / (3 * x + 1) - 0.25) / 0.75)).ToString();
                 stringSerie.Append(str.Replace(",", ".")).Append(", ");
-                i++;
             }
 
             return stringSerie.ToString();
@@ -223,9 +210,9 @@ namespace EngineConverter
         /// Linear interpolation. The last argument is not clamped, so values outside 0..1
         /// extrapolate past p1 or p2.
         /// </summary>
-        private static double mathlerp(double p1, double p2, double ratioSpacing)
+        private static double mathlerp(double p1, double p2, double fraction)
         {
-            return p1 + (p2 - p1) * ratioSpacing;
+            return p1 + (p2 - p1) * fraction;
         }
 
         /// <summary>
@@ -253,11 +240,11 @@ namespace EngineConverter
             {
                 DirectoryInfo dir_info = new DirectoryInfo(dir);
 
-                String[] dd = Directory.GetFiles(dir + @"\");
+                String[] files = Directory.GetFiles(dir + @"\");
 
-                foreach (string gg in dd)
+                foreach (string file in files)
                 {
-                    if (gg.Contains("engine"))
+                    if (file.Contains("engine"))
                     {
                         cmbCars.Items.Add(dir_info.Name);
                         break;
