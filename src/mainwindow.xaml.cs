@@ -29,7 +29,7 @@ namespace EngineConverter
         {
             this.Close();
         }
-        private void PrwRdoCheck(object sender, RoutedEventArgs e)
+        private void PwrRdoCheck(object sender, RoutedEventArgs e)
         {
             System.Windows.Controls.RadioButton myControl = sender as  System.Windows.Controls.RadioButton;
             if (myControl.Content.ToString() == "hp")
@@ -75,21 +75,20 @@ namespace EngineConverter
                     string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
                     // Assuming you have one file that you care about, pass it off to whatever
                     // handling code you have defined.
-                    cmdDrop.Content = files[0].ToString();
+                    cmdDrop.Content = files[0];
                     _ReadLua(files[0]);
                 }
             }
             catch (Exception ex)
             {
-                Message.error(ex.Message.ToString(), "cmdDrop_Drop()");
+                Message.error(ex.Message, "cmdDrop_Drop()");
             }
         }
         private void _ReadLua(string p)
         {
             if (p != "Drop Automation Game Engine here" && p.Contains(".lua"))
             {
-                string ff = p.Replace("\\", "\\\\");
-                if (cLua.read(ff) == "engine")
+                if (cLua.read(p.Replace("\\", "\\\\")) == "engine")
                 {
                     transmission = false;
                     ModelName.Visibility = Visibility.Hidden;
