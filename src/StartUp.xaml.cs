@@ -42,7 +42,7 @@ namespace EngineConverter
         /// </summary>
         private bool _openDialog(string path,string name,string title,string check)
         {
-            CommonOpenFileDialog openBeamNG = new CommonOpenFileDialog
+            CommonOpenFileDialog dialog = new CommonOpenFileDialog
             {
                 Title                    = title,
                 IsFolderPicker           = true,
@@ -58,13 +58,13 @@ namespace EngineConverter
                 ShowPlacesList           = true
             };
 
-            if (openBeamNG.ShowDialog() == CommonFileDialogResult.Ok)
+            if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
             {
-                var folder = openBeamNG.FileName;
+                var folder = dialog.FileName;
                 // Takes the text after the last backslash. With no backslash LastIndexOf gives -1,
                 // so the whole path is compared.
-                String reverseName = folder.Substring(folder.LastIndexOf(@"\") + 1);
-                if (reverseName.ToString() != check)
+                String folderName = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                if (folderName != check)
                 {
                     Message.error("You need to select the \"" + check + "\" folder inside " + name + " path. \r\n Let's try this again!", name);
                     return false;
@@ -77,7 +77,7 @@ namespace EngineConverter
                 }
                 catch (Exception ex)
                 {
-                    Message.error(ex.Message.ToString(), name);
+                    Message.error(ex.Message, name);
                 }
             }
             return false;
