@@ -88,7 +88,7 @@ namespace EngineConverter
         {
             if (p != "Drop Automation Game Engine here" && p.Contains(".lua"))
             {
-                if (cLua.read(p.Replace("\\", "\\\\")) == "engine")
+                if (cLua.read(p) == "engine")
                 {
                     transmission = false;
                     ModelName.Visibility = Visibility.Hidden;
